@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class StandaloneOnly : MonoBehaviour
+{
+	void Awake()
+	{
+	}
+}
