@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AIController : Controller
+{
+	public Targetable Targetable
+	{
+		get { return GetComponent<Targetable>(); }
+	}
+}

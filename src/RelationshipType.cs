@@ -1,0 +1,7 @@
+public enum RelationshipType
+{
+	Self,
+	Ally,
+	Enemy,
+	Neutral
+}
