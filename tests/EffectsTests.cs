@@ -49,6 +49,7 @@ public class EffectsTests : SceneTest
         Assert.Equal(red, renderer.material.GetColor("_Rim"));
         Assert.Equal(Color.white, renderer.material.GetColor("_Tint"));
 
+        // With no renderer it must start nothing that would fail on a later frame.
         Wake(Add<RendererColorAnimator>(Asleep("unbound"), "m_colorAnimations", new[] { Darkening("_Tint") }));
         Play(1f);
     }
