@@ -50,9 +50,9 @@ public abstract class SceneTest
         for (int i = 0; i < Math.Round(seconds / frame); i++) Host.PlayFrame(frame);
     }
 
-    protected static Effect Effect(string name, GameObject prefab, string attachNode = null)
+    protected static Effect Effect(string name, GameObject prefab)
     {
-        return new Effect { name = name, attachments = new[] { new Effect.Attachment { attachNode = attachNode, prefab = prefab } } };
+        return new Effect { name = name, attachments = new[] { new Effect.Attachment { prefab = prefab } } };
     }
 
     protected static EffectSet Effects(params Effect[] effects)
