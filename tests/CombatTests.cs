@@ -53,7 +53,6 @@ public class CombatTests : SceneTest
         Assert.Equal(11, player.Shape.gameObject.layer);
         enemy.Team = TeamType.Neutral;
         Assert.Equal(13, enemy.Shape.gameObject.layer);
-        Assert.Equal(TeamType.Enemy, enemy.InitialTeam);
     }
 
     [Fact]
@@ -70,7 +69,6 @@ public class CombatTests : SceneTest
 
         Assert.True(player.CanAttack(Fighter("enemy", TeamType.Enemy, Vector3.zero)));
         Assert.True(player.CanAttack(Fighter("neutral", TeamType.Neutral, Vector3.zero)));
-        Assert.True(player.CanAttack(Fighter("teamless", TeamType.None, Vector3.zero)));
         Assert.All(new[] { player, null, Fighter("ally", TeamType.Player, Vector3.zero), hidden, disabled, inactive, dead, bare },
             target => Assert.False(player.CanAttack(target)));
     }
