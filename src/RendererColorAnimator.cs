@@ -43,8 +43,11 @@ public class RendererColorAnimator : MonoBehaviour
     private IEnumerator AnimateColors()
     {
         float elapsedTime = 0f;
-        while (elapsedTime <= m_animationTime)
+        bool last = false;
+        while (!last)
         {
+            // The first sample at or past the duration writes the gradient end and is the last.
+            last = elapsedTime >= m_animationTime;
             // The gradient is sampled at elapsed time over duration. For example, 0.25 s into a 1
             // s animation samples it at 0.25.
             float alpha = Mathf.Clamp01(elapsedTime / m_animationTime);

@@ -151,8 +151,8 @@ public class ShaderEffect
                 dur = m_decreaseTransitionDuration;
             }
             // With a zero duration, a nonzero step becomes infinite and Clamp01 turns it into an
-            // instant jump to the end.
-            m_normalisedTransitionTime = Mathf.Clamp01(m_normalisedTransitionTime + (dir / dur));
+            // instant jump to the end, while a zero step stays put.
+            m_normalisedTransitionTime = Mathf.Clamp01(m_normalisedTransitionTime + (dir != 0f ? dir / dur : 0f));
 
             float shaderValue = m_shaderValueOverTimeCurve.Evaluate(m_normalisedTransitionTime);
             if (m_shaderIndex >= 0)

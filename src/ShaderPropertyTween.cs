@@ -96,6 +96,11 @@ public class ShaderPropertyTween : MonoBehaviour
             yield return null;
         }
 
+        if (a_time <= 0f)
+        {
+            Value = a_value;
+        }
+
         //Execute the callback
         if (m_callback != null)
         {

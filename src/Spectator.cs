@@ -33,6 +33,14 @@ public class Spectator : MonoBehaviour
 		WaitForNextTaunt();
 	}
 
+	void OnDestroy()
+	{
+		if(PlayerController.Instance)
+		{
+			PlayerController.Instance.OnHitBy -= OnPlayerHitBy;
+		}
+	}
+
 	void OnEnable()
 	{
 		Destroyable.OnDestroyableDestroyed += OnDestroyableDestroyed;

@@ -34,6 +34,14 @@ public class SpectatorCrowdAudio : MonoBehaviour
 		playerController.OnHitBy += OnPlayerHitBy;
 	}
 
+	void OnDestroy()
+	{
+		if(PlayerController.Instance)
+		{
+			PlayerController.Instance.OnHitBy -= OnPlayerHitBy;
+		}
+	}
+
 	void OnEnable()
 	{
 		Destroyable.OnDestroyableDestroyed += OnDestroyableDestroyed;

@@ -212,7 +212,7 @@ public class Targetable : MonoBehaviour
 	void Start()
 	{
 		// Reapplied through the setter so the shape's layer matches. Awake only sets the field.
-		Team = m_team;
+		Team = m_currentTeam;
 		
 		if(m_shape != null)
 		{
@@ -304,8 +304,8 @@ public class Targetable : MonoBehaviour
 	
 	public bool IsEnemy(Targetable other)
 	{
-		// True only when every bit of the other's team is inside this side's enemy mask.
-		return (other.m_currentTeam & GetEnemyTeams()) == other.m_currentTeam;
+		// True only when the other has a team and every bit of it is inside this side's enemy mask.
+		return other.m_currentTeam != TeamType.None && (other.m_currentTeam & GetEnemyTeams()) == other.m_currentTeam;
 	}
 
 	public bool IsNeutral(Targetable other)
@@ -379,7 +379,7 @@ public class Targetable : MonoBehaviour
 
 	public float Distance(Targetable a_other)
 	{
-		return Mathf.Sqrt(DistanceSq(a_other));
+		return Mathf.Sqrt(Mathf.Max(0.0f, DistanceSq(a_other)));
 	}
 
 	/// <summary>
@@ -398,7 +398,7 @@ public class Targetable : MonoBehaviour
 	
 	public static float Distance(Targetable a_other, Vector3 a_position)
 	{
-		return Mathf.Sqrt(DistanceSq(a_other, a_position));
+		return Mathf.Sqrt(Mathf.Max(0.0f, DistanceSq(a_other, a_position)));
 	}
 
 	public float Angle(Targetable a_other)

@@ -32,6 +32,8 @@ public class CombatTests : SceneTest
         Targetable ally = Fighter("ally", TeamType.Player, Vector3.zero);
         Targetable enemy = Fighter("enemy", TeamType.Enemy, Vector3.zero);
         Targetable neutral = Fighter("neutral", TeamType.Neutral, Vector3.zero);
+        Targetable turncoat = Fighter("turncoat", TeamType.Enemy, Vector3.zero);
+        turncoat.Team = TeamType.Player;
         Play(0.1f);
 
         Assert.Equal(RelationshipType.Self, player.GetRelationship(player));
@@ -51,6 +53,7 @@ public class CombatTests : SceneTest
         Assert.Equal(TeamType.Player | TeamType.Enemy, neutral.GetOpposingTeams());
 
         Assert.Equal(11, player.Shape.gameObject.layer);
+        Assert.Equal(11, turncoat.Shape.gameObject.layer);
         enemy.Team = TeamType.Neutral;
         Assert.Equal(13, enemy.Shape.gameObject.layer);
     }
@@ -100,6 +103,7 @@ public class CombatTests : SceneTest
         Assert.Equal(Mathf.Sqrt(21f), source.Distance(round));
         Assert.Equal(-3f, Targetable.DistanceSq(round, new Vector3(3f, 9f, 5f)));
         Assert.Equal(Mathf.Sqrt(21f), Targetable.Distance(round, Vector3.zero));
+        Assert.Equal(0f, Targetable.Distance(round, new Vector3(3f, 9f, 5f)));
 
         Assert.Equal(36.87f, source.Angle(round), 2);
         Assert.Equal(53.13f, source.Angle(round, new Vector3(1f, 0f, 0f)), 2);

@@ -72,12 +72,15 @@ public class EffectsTests : SceneTest
         GameObject body = Asleep("body");
         Renderer own = Add<MeshRenderer>(body, "sharedMaterials", new[] { new Material(dissolve), new Material(new Shader("Other")) });
         Renderer arm = Add<SkinnedMeshRenderer>(Asleep("arm", body.transform), "sharedMaterials", new[] { new Material(dissolve) });
-        ShaderEffectController owner = Owner(body, dissolve, Fade(dissolve), Fade(new Shader("Unlisted"), "m_shaderParameter", "_Other"));
+        ShaderEffectController owner = Owner(body, dissolve, Fade(dissolve), Fade(new Shader("Unlisted"), "m_shaderParameter", "_Other"),
+            Fade(dissolve, "m_shaderParameter", "_Snap", "m_increaseTransitionDuration", 0f, "m_decreaseTransitionDuration", 0f));
         Assert.Equal(1f, own.materials[0].GetFloat("_Cutoff"));
+        Assert.Equal(1f, own.materials[0].GetFloat("_Snap"));
 
         owner.ApplyIncreaseDelta(1);
         Play(0.5f);
         Assert.Equal(0.5f, own.materials[0].GetFloat("_Cutoff"), 3);
+        Assert.Equal(0f, own.materials[0].GetFloat("_Snap"));
         Assert.Equal(0.5f, arm.materials[0].GetFloat("_Cutoff"), 3);
 
         owner.ApplyIncreaseDelta(-1);
@@ -236,6 +239,11 @@ public class EffectsTests : SceneTest
         Assert.Equal(1f, Block(renderer), 4);
         Assert.Equal(1, calls);
         Assert.False(tween.enabled);
+
+        tween.LerpToValue(0.3f, 0f, 0.5f, () => calls++);
+        Play(1f, 0.25f);
+        Assert.Equal(0.3f, Block(renderer));
+        Assert.Equal(2, calls);
     }
 
     [Fact]
@@ -395,7 +403,9 @@ public class EffectsTests : SceneTest
         voice.PreSimulate(1f, 0.1f, true, false);
         Assert.False(source.isPlaying);
 
-        Assert.True(Wake(Set(Voice(1f), "m_soundSet", Asset<SoundSet>())).IsDone);
+        SoundEffectController silent = Wake(Set(Voice(1f), "m_soundSet", Asset<SoundSet>()));
+        silent.PreSimulate(0.3f, 0.1f, true, true);
+        Assert.True(silent.IsDone);
     }
 
     private static EffectSet Burst(out Model model, out Transform hand)
