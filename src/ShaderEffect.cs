@@ -181,67 +181,67 @@ public class ShaderEffect
             // Effects fire only when both Controller and Model are set. Any new state other than
             // Increasing, including settling at either end, triggers the decrease effect.
             EffectSet effectSet = (Controller != null && Model != null) ? Controller.EffectSet : null;
-            string r;
+            string effectName;
             if (!object.ReferenceEquals(effectSet, null))
             {
-                r = CurrentTransitionState == TransitionState.Increasing ? m_onIncreaseTimeEffect : m_onDecreaseTimeEffect;
-                effectSet.Trigger(r, Model, null, EffectController.EffectChannel.None);
+                effectName = CurrentTransitionState == TransitionState.Increasing ? m_onIncreaseTimeEffect : m_onDecreaseTimeEffect;
+                effectSet.Trigger(effectName, Model, null, EffectController.EffectChannel.None);
             }
 
             // Net change to the visibility counts for this state change.
-            int getIn = 0;
+            int visibleDelta = 0;
             // The previous direction's keyword is disabled before the new one is enabled, so if
             // both names are equal the keyword ends up enabled.
             if (m_prevUpdateTransitionState != TransitionState.None)
             {
-                string t = m_prevUpdateTransitionState == TransitionState.Increasing ? m_onIncreaseShaderKeyword : m_onDecreaseShaderKeyword;
+                string prevKeyword = m_prevUpdateTransitionState == TransitionState.Increasing ? m_onIncreaseShaderKeyword : m_onDecreaseShaderKeyword;
                 foreach (var item in Owner.TargetRenderers)
                 {
                     foreach (var m in item.TargetedMaterialsByShader[m_shaderIndex])
-                        m.DisableKeyword(t);
+                        m.DisableKeyword(prevKeyword);
                 }
             }
             else
             {
                 if (m_currTransitionState == TransitionState.Increasing)
                 {
-                    getIn -= m_rendererVisibleAtMinTime;
+                    visibleDelta -= m_rendererVisibleAtMinTime;
                 }
                 else
                 {
-                    getIn -= m_rendererVisibleAtMaxTime;
+                    visibleDelta -= m_rendererVisibleAtMaxTime;
                 }
             }
 
             if (m_currTransitionState != TransitionState.None)
             {
-                string n = m_currTransitionState == TransitionState.Increasing ? m_onIncreaseShaderKeyword : m_onDecreaseShaderKeyword;
+                string keyword = m_currTransitionState == TransitionState.Increasing ? m_onIncreaseShaderKeyword : m_onDecreaseShaderKeyword;
                 foreach (var item in Owner.TargetRenderers)
                 {
                     foreach (var m in item.TargetedMaterialsByShader[m_shaderIndex])
-                        m.EnableKeyword(n);
+                        m.EnableKeyword(keyword);
                 }
             }
             else
             {
                 if (m_prevUpdateTransitionState == TransitionState.Increasing)
                 {
-                    getIn += m_rendererVisibleAtMaxTime;
+                    visibleDelta += m_rendererVisibleAtMaxTime;
                 }
                 else
                 {
-                    getIn += m_rendererVisibleAtMinTime;
+                    visibleDelta += m_rendererVisibleAtMinTime;
                 }
             }
 
-            if (getIn != 0)
+            if (visibleDelta != 0)
             {
-                foreach (var item2 in Owner.TargetRenderers)
+                foreach (var item in Owner.TargetRenderers)
                 {
                     // Only renderers with at least one material on this shader take part in
                     // visibility counting.
-                    if (item2.TargetedMaterialsByShader[m_shaderIndex].size > 0)
-                        item2.Visible += getIn;
+                    if (item.TargetedMaterialsByShader[m_shaderIndex].size > 0)
+                        item.Visible += visibleDelta;
                 }
             }
         }
