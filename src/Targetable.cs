@@ -460,12 +460,12 @@ public class Targetable : MonoBehaviour
 		// object still counts as seen, and no hit at all is clear.
 		if(Physics.Linecast(a, b, out hit, LOSLayerMask))
 		{
-			Transform transform = hit.collider.transform;
+			Transform hitTransform = hit.collider.transform;
 			if
 			(
-				ObjectUtils.HasParent(transform, a_target.transform) ||
-				ObjectUtils.HasParent(a_target.transform, transform) ||
-				ObjectUtils.HasParent(transform, this.transform)
+				ObjectUtils.HasParent(hitTransform, a_target.transform) ||
+				ObjectUtils.HasParent(a_target.transform, hitTransform) ||
+				ObjectUtils.HasParent(hitTransform, this.transform)
 			)
 			{
 				return true;
