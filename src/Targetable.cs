@@ -574,10 +574,10 @@ public class Targetable : MonoBehaviour
 		// transform.position; otherwise a thin ray is cast from the aim point.
 		if(a_radius > 0.0f && a_height > 0.0f)
 		{
-			Vector3 top = transform.position;
-			Vector3 bottom = top + (Vector3.up * a_height);
+			Vector3 bottom = transform.position;
+			Vector3 top = bottom + (Vector3.up * a_height);
 
-			hits = Physics.CapsuleCastAll(top, bottom, a_radius, a_direction, a_length, Targetable.TeamMaskToLayerMask(a_teamMask));
+			hits = Physics.CapsuleCastAll(bottom, top, a_radius, a_direction, a_length, Targetable.TeamMaskToLayerMask(a_teamMask));
 		}
 		else
 		{
