@@ -49,19 +49,19 @@ public class ShowHideRenderer : ShaderProperty
             var node = m_nodes[i];
             if (!string.IsNullOrEmpty(node.attachNode))
             {
-                var gameObj = mod.FindAttachNode(node.attachNode);
+                var nodeTrans = mod.FindAttachNode(node.attachNode);
                 // Nodes resolving to the model's own transform are skipped, so the model root's
                 // renderers are never toggled here.
-                if (gameObj != mod.transform)
+                if (nodeTrans != mod.transform)
                 {
                     // Both renderer types are checked since a node may carry either.
-                    var mr = gameObj.GetComponent<MeshRenderer>();
+                    var mr = nodeTrans.GetComponent<MeshRenderer>();
                     if (mr != null)
                     {
                         mr.enabled = node.active;
                     }
 
-                    var smr = gameObj.GetComponent<SkinnedMeshRenderer>();
+                    var smr = nodeTrans.GetComponent<SkinnedMeshRenderer>();
                     if (smr != null)
                     {
                         smr.enabled = node.active;
