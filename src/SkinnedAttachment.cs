@@ -17,8 +17,7 @@ public class SkinnedAttachment : MonoBehaviour
 
 	private static Transform FindBone(Transform root, string boneName)
 	{
-		Transform bone = ObjectUtils.FindChild(root, boneName);
-		return bone;
+		return ObjectUtils.FindChild(root, boneName);
 	}
 
 	public void RemapBones(Transform root)
