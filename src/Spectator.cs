@@ -27,8 +27,7 @@ public class Spectator : MonoBehaviour
 			yield return null;
 		}
 
-		PlayerController playerController = PlayerController.Instance;
-		playerController.OnHitBy += OnPlayerHitBy;
+		PlayerController.Instance.OnHitBy += OnPlayerHitBy;
 
 		WaitForNextTaunt();
 	}

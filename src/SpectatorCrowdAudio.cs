@@ -30,8 +30,7 @@ public class SpectatorCrowdAudio : MonoBehaviour
 			yield return null;
 		}
 
-		PlayerController playerController = PlayerController.Instance;
-		playerController.OnHitBy += OnPlayerHitBy;
+		PlayerController.Instance.OnHitBy += OnPlayerHitBy;
 	}
 
 	void OnDestroy()
