@@ -51,7 +51,7 @@ public class ShaderPropertyTween : MonoBehaviour
 
         if (a_time + a_delay == 0f)
         {
-           StopAllCoroutines();
+            StopAllCoroutines();
             Value = a_value;
             enabled = false;
 
